@@ -32,7 +32,10 @@ namespace GE.Tools
 
         public void error(object emitter, Exception exception, string message) 
         {
-           
+            string text = emitter.GetType().Name + ": " + message;
+            if (exception != null)
+                text += " (" + exception.Message + ")";
+            Guide.BeginShowMessageBox("Error", text, new string[] { "Exit" }, 0, MessageBoxIcon.Error, errorCallback, null);
         }
 
         public void errorCallback(IAsyncResult result)

@@ -74,7 +74,7 @@ namespace GE.Visualisation
         {
             Rectangle rect = new Rectangle((int)position.X, (int)position.Y, m_texture.Width, m_texture.Height);
             // The alpha is cast to byte, so values outside 0 to 255 wrap, e.g. 256 becomes 0.
-            sprite.Draw(m_texture, position, null, new Color(255, 255, 255, (byte)alpha), orientation, rotationCenter, scale, SpriteEffects.None, m_defaultDepth);
+            sprite.Draw(m_texture, position, null, new Color((byte)255, (byte)255, (byte)255, (byte)alpha), orientation, rotationCenter, scale, SpriteEffects.None, m_defaultDepth);
         }
 
         public void display(SpriteBatch sprite, Vector2 position, Vector2 rotationCenter, float orientation, Vector2 scale, float depth)

@@ -77,7 +77,7 @@ namespace GE.World.Entities
             
             _shape = Physics.Physics.Instance.createDynamicRectangle(0, 0, Vector2.Zero, this);
             _shape._bCollisionEnable = false;
-            _shape._iGroup = (int)ePhysicsGroup.ENEMY;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
             _bPreState = true;
 
             _side = eSide.eSideEnemy;
@@ -106,7 +106,7 @@ namespace GE.World.Entities
             _v2ExplosionOffset = new Vector2(iSizeX / 2, iSizeY / 2);
 
             _shape.resize(Visu.Instance.getSpriteWidth(_iIdTextureGround, _iIdSpriteGround), Visu.Instance.getSpriteHeight(_iIdTextureGround, _iIdSpriteGround));
-            _shape._iGroup = (int)ePhysicsGroup.ENEMY;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
 
             _entityType = eEntityType.eEntityEnemy;
 
@@ -145,7 +145,7 @@ namespace GE.World.Entities
             }
 
             // hurt player
-            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)Physics.ePhysicsGroup.PLAYER);
+            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlayer);
 
             if (result != null)
             {
@@ -218,7 +218,7 @@ namespace GE.World.Entities
                 _v2Position += step;
                 _shape._v2position = _v2Position;
 
-                CollisionResult result = Physics.Physics.Instance.checkAllRegisteredCollisionEx(_shape, (int)Physics.ePhysicsGroup.SOLID);
+                CollisionResult result = Physics.Physics.Instance.checkAllRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlatform);
 
                 // Solids push the enemy out while rising.
                 if (result != null)
@@ -246,7 +246,7 @@ namespace GE.World.Entities
             _v2Position += step;
             _shape._v2position = _v2Position;
 
-            CollisionResult overlap = Physics.Physics.Instance.checkAllRegisteredCollisionEx(_shape, (int)Physics.ePhysicsGroup.SOLID);
+            CollisionResult overlap = Physics.Physics.Instance.checkAllRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlatform);
 
             if (overlap == null)
                 return;

@@ -8,7 +8,6 @@ using GE.Visualisation;
 using GE.Manager;
 using GE.Physics;
 using GE.Physics.Shapes;
-using GE.Utility;
 using GE.TimeClock;
 
 namespace GE.World.Entities
@@ -176,7 +175,7 @@ namespace GE.World.Entities
 
             _shape = Physics.Physics.Instance.createDynamicRectangle(iWidth, iHeight, Vector2.UnitX * -15, this);
             _shape._bCollisionEnable = false;
-            _shape._iGroup = (int)Physics.ePhysicsGroup.ENEMY;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
 
             _side = eSide.eSideEnemy;
         }
@@ -254,7 +253,7 @@ namespace GE.World.Entities
 
         void updateStateAsleep()
         {
-            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_triggerShape, (int)ePhysicsGroup.PLAYER);
+            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_triggerShape, (int)ePhysicGroup.ePhysicPlayer);
 
             if (result != null)
             {
@@ -313,7 +312,7 @@ namespace GE.World.Entities
             }
             else
             {
-                CollisionResult overlap = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)Physics.ePhysicsGroup.SOLID);
+                CollisionResult overlap = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlatform);
 
                 if (overlap != null)
                 {
@@ -343,7 +342,7 @@ namespace GE.World.Entities
             }
             else
             {
-                CollisionResult overlap = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)Physics.ePhysicsGroup.SOLID);
+                CollisionResult overlap = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlatform);
 
                 if (overlap != null)
                 {
@@ -373,7 +372,7 @@ namespace GE.World.Entities
             }
             else
             {
-                CollisionResult overlap = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)Physics.ePhysicsGroup.SOLID);
+                CollisionResult overlap = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlatform);
 
                 if (overlap != null)
                 {
@@ -512,7 +511,7 @@ namespace GE.World.Entities
         private void updatePlayerCollision()
         {
             // manage player collision
-            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)Physics.ePhysicsGroup.PLAYER);
+            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlayer);
 
             if (result == null)
                 return;

@@ -4,7 +4,6 @@ using GE.Visualisation;
 using GE.Manager;
 using GE.Physics;
 using GE.Physics.Shapes;
-using GE.Utility;
 using GE.TimeClock;
 
 namespace GE.World.Entities
@@ -101,7 +100,7 @@ namespace GE.World.Entities
             // known. Collision stays off until activate.
             _shape = Physics.Physics.Instance.createDynamicRectangle(0, 0, Vector2.Zero, this);
             _shape._bCollisionEnable = false;
-            _shape._iGroup = (int)Physics.ePhysicsGroup.ENEMY;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
 
             // The shrapnel is allocated once and reused on every burst. updateStateNapalm indexes
             // slots 0 to 3 directly, so SHRAPNEL_COUNT must stay at least 4.
@@ -124,7 +123,7 @@ namespace GE.World.Entities
             _iIdAnimationExplosion = Visu.Instance.getAnimationID("Little_Explosion");
 
             _shape.resize(Visu.Instance.getSpriteWidth(_iIdTexture, _iIdSprite), Visu.Instance.getSpriteHeight(_iIdTexture, _iIdSprite));
-            _shape._iGroup = (int)Physics.ePhysicsGroup.ENEMY;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
 
             int iSizeX = Visu.Instance.getSpriteWidth(_iIdTexture, _iIdSprite);
             int iSizeY = Visu.Instance.getSpriteHeight(_iIdTexture, _iIdSprite);
@@ -163,7 +162,7 @@ namespace GE.World.Entities
             }
 
             // hurt player
-            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)Physics.ePhysicsGroup.PLAYER);
+            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlayer);
 
             if (result != null)
             {

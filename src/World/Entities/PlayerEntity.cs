@@ -6,6 +6,7 @@ using GE.Visualisation;
 using GE.Physics.Shapes;
 using GE.TimeClock;
 using GE.Message;
+using GE.Input;
 using GE.World.Entities;
 
 namespace GE.World.Entities
@@ -267,8 +268,8 @@ namespace GE.World.Entities
             // Zone l'initialisation des structures
             _structClimb = new structStateClimb();
             _structRunShoot = new structStateRunShoot();
-            _bInputGameActionPressed = new bool[(int)GE.Message.eGameAction.eGameActionCount];
-            _bInputGameActionReleased = new bool[(int)GE.Message.eGameAction.eGameActionCount];
+            _bInputGameActionPressed = new bool[(int)GameAction.GameActionCount];
+            _bInputGameActionReleased = new bool[(int)GameAction.GameActionCount];
 
             _entityType = eEntityType.eEntityPlayer;
 
@@ -367,7 +368,7 @@ namespace GE.World.Entities
             // Ajout de la physique
             this._dshPhysicShape = Physics.Physics.Instance.createDynamicRectangle(30,37, new Vector2(-3,0), this);
             this._dshPhysicShape._bCollisionEnable = true;
-            this._dshPhysicShape._iGroup = (int)(ePhysicGroup.ePhysicGroupHero);
+            this._dshPhysicShape._iGroup = (int)(ePhysicGroup.ePhysicPlayer);
 
             base.init();
         }
@@ -446,7 +447,7 @@ namespace GE.World.Entities
             if ((this._playerState & (ePlayerState)STATE_GROUP_GRAVITY) != 0)
             {
                 setPosition(this.Position + this._v2FallingSpeed);
-                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicGroupPlatform));
+                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicPlatform));
                 if (res != null)
                 {
                     this._entityGround = res.Entity;
@@ -629,7 +630,7 @@ namespace GE.World.Entities
 
             // Pushed back out of any enemy it overlaps, so knockback cannot leave the hero inside
             // the enemy.
-            CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicGroupEnnemy));
+            CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicEnemy));
             if (res != null)
                 this.setPosition(this.Position + res.Overlap);
         }
@@ -643,7 +644,7 @@ namespace GE.World.Entities
             if (this._bPreState)
             {
                 this._bPreState = true;
-                this._bInputGameActionReleased[(int)eGameAction.eGameActionJump] = false;
+                this._bInputGameActionReleased[(int)GameAction.Jump] = false;
             }
             if (this._bPreState)
             {
@@ -687,18 +688,18 @@ namespace GE.World.Entities
         private void updateStateWallSliding()
         {
             if (
-                    (this._playerDirection == ePlayerDirection.eDirectionLeft && this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft] == false) ||
-                    (this._playerDirection == ePlayerDirection.eDirectionRight && this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight] == false)
+                    (this._playerDirection == ePlayerDirection.eDirectionLeft && this._bInputGameActionPressed[(int)GameAction.Left] == false) ||
+                    (this._playerDirection == ePlayerDirection.eDirectionRight && this._bInputGameActionPressed[(int)GameAction.Right] == false)
                )
                 this.changePlayerState(ePlayerState.Fall);
             else
             {
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                if (this._bInputGameActionPressed[(int)GameAction.Left])
                     setPosition(this.Position - this._v2RunningSpeed);
                 else
                     setPosition(this.Position + this._v2RunningSpeed);
 
-                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicGroupTerrain | (int)ePhysicGroup.ePhysicGroupPlatform);
+                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform | (int)ePhysicGroup.ePhysicPlatform);
                 if (res != null)
                 {
                     this.setPosition(this.Position + res.Overlap);
@@ -711,14 +712,14 @@ namespace GE.World.Entities
 
                 // A new jump press leaves the wall. Otherwise the hero slides down 2 units, and
                 // touching geometry after that slide counts as landing.
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump] && this._bInputGameActionReleased[(int)eGameAction.eGameActionJump])
+                if (this._bInputGameActionPressed[(int)GameAction.Jump] && this._bInputGameActionReleased[(int)GameAction.Jump])
                 {
                     this.changePlayerState(ePlayerState.WallJump);
                 }
                 else
                 {
                     setPosition(this.Position + this._v2WallFallingSpeed);
-                    CollisionResult res2 = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicGroupTerrain | (int)ePhysicGroup.ePhysicGroupPlatform);
+                    CollisionResult res2 = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform | (int)ePhysicGroup.ePhysicPlatform);
                     if (res2 != null)
                     {
                         setPosition(this.Position + res2.Overlap);
@@ -726,7 +727,7 @@ namespace GE.World.Entities
                     }
                     else
                     {
-                        if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+                        if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                         {
                             this.changePlayerState(ePlayerState.WallShoot);
                         }
@@ -743,7 +744,7 @@ namespace GE.World.Entities
             if (this._bPreState)
             {
                 this._bPreState = false;
-                this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot] = false;
+                this._bInputGameActionReleased[(int)GameAction.Shoot] = false;
                 this._bShootAgain = false;
 
                 Vector2 spawnPosition = this.Position;
@@ -757,12 +758,12 @@ namespace GE.World.Entities
                 // Fires opposite to the facing direction, away from the wall being held.
                 shoot(spawnPosition, (int)this._playerDirection * -1);
             }
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+            if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                 this._bShootAgain = true;
 
             if (
-                    (this._playerDirection == ePlayerDirection.eDirectionLeft && this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft] == false) ||
-                    (this._playerDirection == ePlayerDirection.eDirectionRight && this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight] == false)
+                    (this._playerDirection == ePlayerDirection.eDirectionLeft && this._bInputGameActionPressed[(int)GameAction.Left] == false) ||
+                    (this._playerDirection == ePlayerDirection.eDirectionRight && this._bInputGameActionPressed[(int)GameAction.Right] == false)
                )
             {
                 if (this._bShootAgain)
@@ -772,7 +773,7 @@ namespace GE.World.Entities
             }
             else
             {
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                if (this._bInputGameActionPressed[(int)GameAction.Left])
                     setPosition(this.Position - this._v2RunningSpeed);
                 else
                     setPosition(this.Position + this._v2RunningSpeed);
@@ -792,7 +793,7 @@ namespace GE.World.Entities
                     return;
                 }
 
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump] && this._bInputGameActionReleased[(int)eGameAction.eGameActionJump])
+                if (this._bInputGameActionPressed[(int)GameAction.Jump] && this._bInputGameActionReleased[(int)GameAction.Jump])
                 {
                     this.changePlayerState(ePlayerState.WallJump);
                 }
@@ -826,8 +827,8 @@ namespace GE.World.Entities
         private void updateStateWallLanding()
         {
             if (
-                    (this._playerDirection == ePlayerDirection.eDirectionLeft && this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft] == false) ||
-                    (this._playerDirection == ePlayerDirection.eDirectionRight && this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight] == false)
+                    (this._playerDirection == ePlayerDirection.eDirectionLeft && this._bInputGameActionPressed[(int)GameAction.Left] == false) ||
+                    (this._playerDirection == ePlayerDirection.eDirectionRight && this._bInputGameActionPressed[(int)GameAction.Right] == false)
                )
             {
                 this.changePlayerState(ePlayerState.Fall);
@@ -840,12 +841,12 @@ namespace GE.World.Entities
                 }
                 else
                 {
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                    if (this._bInputGameActionPressed[(int)GameAction.Left])
                         setPosition(this.Position - this._v2RunningSpeed);
                     else
                         setPosition(this.Position + this._v2RunningSpeed);
 
-                    CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicGroupTerrain | (int)ePhysicGroup.ePhysicGroupPlatform);
+                    CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform | (int)ePhysicGroup.ePhysicPlatform);
                     if (res != null)
                     {
                         this.setPosition(this.Position + res.Overlap);
@@ -856,14 +857,14 @@ namespace GE.World.Entities
                         return;
                     }
 
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump] && this._bInputGameActionReleased[(int)eGameAction.eGameActionJump])
+                    if (this._bInputGameActionPressed[(int)GameAction.Jump] && this._bInputGameActionReleased[(int)GameAction.Jump])
                     {
                         this.changePlayerState(ePlayerState.WallJump);
                     }
                     else
                     {
                         setPosition(this.Position + this._v2WallFallingSpeed);
-                        CollisionResult res2 = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicGroupTerrain | (int)ePhysicGroup.ePhysicGroupPlatform);
+                        CollisionResult res2 = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform | (int)ePhysicGroup.ePhysicPlatform);
                         if (res2 != null)
                         {
                             setPosition(this.Position + res2.Overlap);
@@ -871,7 +872,7 @@ namespace GE.World.Entities
                         }
                         else
                         {
-                            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+                            if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                             {
                                 this.changePlayerState(ePlayerState.WallShoot);
                             }
@@ -896,20 +897,20 @@ namespace GE.World.Entities
             }
             else
             {
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionAccelerate] == false)
+                if (this._bInputGameActionPressed[(int)GameAction.Dash] == false)
                 {
                     this.changePlayerState(ePlayerState.StopDash);
                 }
                 else
                 {
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+                    if (this._bInputGameActionPressed[(int)GameAction.Right])
                         if (this._playerDirection == ePlayerDirection.eDirectionLeft)
                             this._playerDirection = ePlayerDirection.eDirectionRight;
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                    if (this._bInputGameActionPressed[(int)GameAction.Left])
                         if (this._playerDirection == ePlayerDirection.eDirectionRight)
                             this._playerDirection = ePlayerDirection.eDirectionLeft;
 
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump])
+                    if (this._bInputGameActionPressed[(int)GameAction.Jump])
                         this.changePlayerState(ePlayerState.Jump);
                     else
                     {
@@ -948,20 +949,20 @@ namespace GE.World.Entities
             }
             else
             {
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionAccelerate] == false)
+                if (this._bInputGameActionPressed[(int)GameAction.Dash] == false)
                 {
                     this.changePlayerState(ePlayerState.StopDash);
                 }
                 else
                 {
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump])
+                    if (this._bInputGameActionPressed[(int)GameAction.Jump])
                         this.changePlayerState(ePlayerState.Jump);
                     else
                     {
-                        if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                        if (this._bInputGameActionPressed[(int)GameAction.Left])
                             if (this._playerDirection == ePlayerDirection.eDirectionRight)
                                 this._playerDirection = ePlayerDirection.eDirectionLeft;
-                        if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+                        if (this._bInputGameActionPressed[(int)GameAction.Right])
                             if (this._playerDirection == ePlayerDirection.eDirectionLeft)
                                 this._playerDirection = ePlayerDirection.eDirectionRight;
 
@@ -995,14 +996,14 @@ namespace GE.World.Entities
             {
                 this.updateStopDashEffectPosition();
 
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+                if (this._bInputGameActionPressed[(int)GameAction.Right])
                     if (this._playerDirection == ePlayerDirection.eDirectionLeft)
                         this._playerDirection = ePlayerDirection.eDirectionRight;
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                if (this._bInputGameActionPressed[(int)GameAction.Left])
                     if (this._playerDirection == ePlayerDirection.eDirectionRight)
                         this._playerDirection = ePlayerDirection.eDirectionLeft;
 
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump])
+                if (this._bInputGameActionPressed[(int)GameAction.Jump])
                     this.changePlayerState(ePlayerState.Jump);
 
                 CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, PHYSIC_GROUP_PLATFORM);
@@ -1021,7 +1022,7 @@ namespace GE.World.Entities
             if (this._bPreState)
             {
                 this._bPreState = false;
-                this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot] = false;
+                this._bInputGameActionReleased[(int)GameAction.Shoot] = false;
                 this._bShootAgain = false;
 
                 Vector2 spawnPosition = this.Position;
@@ -1040,7 +1041,7 @@ namespace GE.World.Entities
                 shoot(spawnPosition, (int)this._playerDirection);
             }
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+            if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                 this._bShootAgain = true;
 
             if (this._bAnimationOver)
@@ -1062,7 +1063,7 @@ namespace GE.World.Entities
             }
             else
             {
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump] == false)
+                if (this._bInputGameActionPressed[(int)GameAction.Jump] == false)
                 {
                     if (this._bShootAgain)
                         this.changePlayerState(ePlayerState.FallShoot);
@@ -1075,12 +1076,12 @@ namespace GE.World.Entities
                     float fDeltaTimeScaled = 1.0f - ((float)iDeltaTime / (float)(this._iJumpTime));
                     setPosition(this.Position + (this._v2JumpingSpeed * fDeltaTimeScaled));
 
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                    if (this._bInputGameActionPressed[(int)GameAction.Left])
                     {
                         setPosition(this.Position - this._v2RunningSpeed);
                         this._playerDirection = ePlayerDirection.eDirectionLeft;
                     }
-                    else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+                    else if (this._bInputGameActionPressed[(int)GameAction.Right])
                     {
                         setPosition(this.Position + this._v2RunningSpeed);
                         this._playerDirection = ePlayerDirection.eDirectionRight;
@@ -1129,7 +1130,7 @@ namespace GE.World.Entities
                 this._bPreState = false;
                 this._iJumpStartTime = Clock.instance.millisecs;
                 this._bIgnoreCollision = false;
-                this._bInputGameActionReleased[(int)eGameAction.eGameActionJump] = false;
+                this._bInputGameActionReleased[(int)GameAction.Jump] = false;
             }
 
             if (Clock.instance.millisecs - this._iJumpStartTime >= this._iJumpTime)
@@ -1145,12 +1146,12 @@ namespace GE.World.Entities
                 setPosition(this.Position + (this._v2JumpingSpeed  * fDeltaTimeScaled));
 
                 bool bChangeStateFall = true;
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                if (this._bInputGameActionPressed[(int)GameAction.Left])
                 {
                     setPosition(this.Position - this._v2RunningSpeed);
                     this._playerDirection = ePlayerDirection.eDirectionLeft;
                 }
-                else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+                else if (this._bInputGameActionPressed[(int)GameAction.Right])
                 {
                     setPosition(this.Position + this._v2RunningSpeed);
                     this._playerDirection = ePlayerDirection.eDirectionRight;
@@ -1158,7 +1159,7 @@ namespace GE.World.Entities
 
                 // Letting go of jump ends the rise on this frame, so jump height depends on how
                 // long the button is held.
-                if(this._bInputGameActionPressed[(int)eGameAction.eGameActionJump])
+                if(this._bInputGameActionPressed[(int)GameAction.Jump])
                 {
                     bChangeStateFall = false;
                 }
@@ -1179,7 +1180,7 @@ namespace GE.World.Entities
 
                 }
 
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+                if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                 {
                     this.changePlayerState(ePlayerState.JumpShoot);
                 }
@@ -1218,7 +1219,7 @@ namespace GE.World.Entities
                     {
                         this.setPosition(this._v2PreviousPosition);
                     }
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft] || this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+                    if (this._bInputGameActionPressed[(int)GameAction.Left] || this._bInputGameActionPressed[(int)GameAction.Right])
                     {
                         this.changePlayerState(ePlayerState.Run);
                     }
@@ -1232,19 +1233,19 @@ namespace GE.World.Entities
             }
             if(!bChangedState)
             {
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+                if (this._bInputGameActionPressed[(int)GameAction.Left])
                 {
                     setPosition(this.Position - this._v2RunningSpeed);
                     this._playerDirection = ePlayerDirection.eDirectionLeft;
                 }
-                else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+                else if (this._bInputGameActionPressed[(int)GameAction.Right])
                 {
                     setPosition(this.Position + this._v2RunningSpeed);
                     this._playerDirection = ePlayerDirection.eDirectionRight;
                 }
-                else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionClimbing])
+                else if (this._bInputGameActionPressed[(int)GameAction.Up])
                 {
-                    res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicGroupLadder));
+                    res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicLadder));
                     if (res != null)
                     {
                         LadderEntity ladder = (LadderEntity)res.Entity;
@@ -1280,7 +1281,7 @@ namespace GE.World.Entities
                         this.setPosition(this.Position + res.Overlap);
                     }
                 }
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+                if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                 {
                     this.changePlayerState(ePlayerState.FallShoot);
                 }
@@ -1297,7 +1298,7 @@ namespace GE.World.Entities
             {
                 this._bPreState = false;
                 this._bShootAgain = false;
-                this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot] = false;
+                this._bInputGameActionReleased[(int)GameAction.Shoot] = false;
                 Vector2 spawnPosition = this.Position;
                 int horizontalOffset = 10;
                 int verticalOffset = 30;
@@ -1354,17 +1355,17 @@ namespace GE.World.Entities
 
             }
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+            if (this._bInputGameActionPressed[(int)GameAction.Left])
             {
                 setPosition(this.Position - this._v2RunningSpeed);
                 this._playerDirection = ePlayerDirection.eDirectionLeft;
             }
-            else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+            else if (this._bInputGameActionPressed[(int)GameAction.Right])
             {
                 setPosition(this.Position + this._v2RunningSpeed);
                 this._playerDirection = ePlayerDirection.eDirectionRight;
             }
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+            if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
             {
                 this._bShootAgain = true;
             }
@@ -1396,7 +1397,7 @@ namespace GE.World.Entities
             if (this._bPreState)
             {
                 this._bPreState = false;
-                this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot] = false;
+                this._bInputGameActionReleased[(int)GameAction.Shoot] = false;
                 this._bShootAgain = false;
 
                 Vector2 spawnPosition = this.Position;
@@ -1415,10 +1416,10 @@ namespace GE.World.Entities
                 shoot(spawnPosition, (int)this._playerDirection);
             }
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+            if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                 this._bShootAgain = true;
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft] || this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+            if (this._bInputGameActionPressed[(int)GameAction.Left] || this._bInputGameActionPressed[(int)GameAction.Right])
             {
                 if (this._bShootAgain)
                 {
@@ -1443,19 +1444,19 @@ namespace GE.World.Entities
         /// </summary>
         private void updateStateIdle()
         {
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+            if (this._bInputGameActionPressed[(int)GameAction.Left])
             {
                 this.changePlayerState(ePlayerState.Run);
             }
-            else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+            else if (this._bInputGameActionPressed[(int)GameAction.Right])
             {
                 this.changePlayerState(ePlayerState.Run);
             }
-            else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump] && this._bInputGameActionReleased[(int)eGameAction.eGameActionJump])
+            else if (this._bInputGameActionPressed[(int)GameAction.Jump] && this._bInputGameActionReleased[(int)GameAction.Jump])
             {
                 this.changePlayerState(ePlayerState.Jump);
             }
-            else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionAccelerate])
+            else if (this._bInputGameActionPressed[(int)GameAction.Dash])
             {
                 // The trail ghosts start stacked on the hero, so the dash trail grows out from
                 // there.
@@ -1463,14 +1464,14 @@ namespace GE.World.Entities
                     this._v2DashPreviousFramePosition[i] = this.Position;
                 this.changePlayerState(ePlayerState.StartDash);
             }
-            else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+            else if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
             {
                 this.changePlayerState(ePlayerState.IdleShoot);
             }
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionClimbing])
+            if (this._bInputGameActionPressed[(int)GameAction.Up])
             {
-                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicGroupLadder));
+                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicLadder));
                 if (res != null)
                 {
                     LadderEntity ladder = (LadderEntity)res.Entity;
@@ -1493,9 +1494,9 @@ namespace GE.World.Entities
                 }
             }
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionDescent])
+            if (this._bInputGameActionPressed[(int)GameAction.Down])
             {
-                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicGroupLadder));
+                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)(ePhysicGroup.ePhysicLadder));
                 if (res != null)
                 {
                     LadderEntity ladder = (LadderEntity)res.Entity;
@@ -1520,12 +1521,12 @@ namespace GE.World.Entities
         /// </summary>
         private void updateStateRun()
         {
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+            if (this._bInputGameActionPressed[(int)GameAction.Left])
             {
                 setPosition(this.Position - this._v2RunningSpeed);
                 this._playerDirection = ePlayerDirection.eDirectionLeft;
             }
-            else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+            else if (this._bInputGameActionPressed[(int)GameAction.Right])
             {
                 setPosition(this.Position + this._v2RunningSpeed);
                 this._playerDirection = ePlayerDirection.eDirectionRight;
@@ -1535,14 +1536,14 @@ namespace GE.World.Entities
                 this.changePlayerState(ePlayerState.Idle);
             }
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump] && this._bInputGameActionReleased[(int)eGameAction.eGameActionJump])
+            if (this._bInputGameActionPressed[(int)GameAction.Jump] && this._bInputGameActionReleased[(int)GameAction.Jump])
             {
                 this.changePlayerState(ePlayerState.Jump);
             }
             else
             {
 
-                if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+                if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                 {
                     // The run-and-shoot variant is taken from the run animation's current frame,
                     // clamped to 0 when the run animation has not started yet.
@@ -1556,7 +1557,7 @@ namespace GE.World.Entities
                 else
                 {
 
-                    if (this._bInputGameActionPressed[(int)eGameAction.eGameActionAccelerate])
+                    if (this._bInputGameActionPressed[(int)GameAction.Dash])
                     {
                         for (int i = 0; i < 3; i++)
                             this._v2DashPreviousFramePosition[i] = this.Position;
@@ -1579,7 +1580,7 @@ namespace GE.World.Entities
         private void updateStateClimb()
         {
             Vector2 deplacementVertical = new Vector2(0, 1);
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionClimbing])
+            if (this._bInputGameActionPressed[(int)GameAction.Up])
             {
                 this.setPosition(this.Position - deplacementVertical);
                 this._structClimb.setClimbUp();
@@ -1589,7 +1590,7 @@ namespace GE.World.Entities
                     this.changePlayerState(ePlayerState.Idle);
                 }
             }
-            else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionDescent])
+            else if (this._bInputGameActionPressed[(int)GameAction.Down])
             {
                 this.setPosition(this.Position + deplacementVertical);
                 this._structClimb.setClimbDown();
@@ -1604,10 +1605,10 @@ namespace GE.World.Entities
                 this._structClimb.setClimbIdle();
             }
 
-            if(this._bInputGameActionPressed[(int)eGameAction.eGameActionJump] && this._bInputGameActionReleased[(int)eGameAction.eGameActionJump])
+            if(this._bInputGameActionPressed[(int)GameAction.Jump] && this._bInputGameActionReleased[(int)GameAction.Jump])
             {
                 this.changePlayerState(ePlayerState.Fall);
-                this._bInputGameActionReleased[(int)eGameAction.eGameActionJump] = false;
+                this._bInputGameActionReleased[(int)GameAction.Jump] = false;
             }
         }
         /// <summary>
@@ -1619,7 +1620,7 @@ namespace GE.World.Entities
             if (this._bPreState)
             {
                 this._bPreState = false;
-                this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot] = false;
+                this._bInputGameActionReleased[(int)GameAction.Shoot] = false;
                 this._bShootAgain = false;
 
                 Vector2 spawnPosition = this.Position;
@@ -1638,17 +1639,17 @@ namespace GE.World.Entities
                 shoot(spawnPosition, (int)this._playerDirection);
             }
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionShoot] && this._bInputGameActionReleased[(int)eGameAction.eGameActionShoot])
+            if (this._bInputGameActionPressed[(int)GameAction.Shoot] && this._bInputGameActionReleased[(int)GameAction.Shoot])
                 this._bShootAgain = true;
 
             bool bChangeState = false;
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveLeft])
+            if (this._bInputGameActionPressed[(int)GameAction.Left])
             {
                 setPosition(this.Position - this._v2RunningSpeed);
                 this._playerDirection = ePlayerDirection.eDirectionLeft;
             }
-            else if (this._bInputGameActionPressed[(int)eGameAction.eGameActionMoveRight])
+            else if (this._bInputGameActionPressed[(int)GameAction.Right])
             {
                 setPosition(this.Position + this._v2RunningSpeed);
                 this._playerDirection = ePlayerDirection.eDirectionRight;
@@ -1658,7 +1659,7 @@ namespace GE.World.Entities
                 bChangeState = true;
             }
 
-            if (this._bInputGameActionPressed[(int)eGameAction.eGameActionJump] && this._bInputGameActionReleased[(int)eGameAction.eGameActionJump])
+            if (this._bInputGameActionPressed[(int)GameAction.Jump] && this._bInputGameActionReleased[(int)GameAction.Jump])
             {
                 this.changePlayerState(ePlayerState.Jump);
             }

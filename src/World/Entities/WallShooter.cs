@@ -1,8 +1,6 @@
 using GE.Physics.Shapes;
-using GE.File;
 using GE.TimeClock;
 using GE.Physics;
-using GE.State;
 using GE.Visualisation;
 using Microsoft.Xna.Framework;
 using GE.Manager;
