@@ -23,7 +23,6 @@ namespace GE.Tests
 
         static GameThread()
         {
-            Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
             Thread thread = new Thread(loop);
             thread.IsBackground = true;
             thread.Start();
