@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Xml;
-using GE.Tools;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -38,15 +36,7 @@ namespace GE.Input
 
         public override void loadDevice(XmlNode device)
         {
-            foreach (XmlNode node in device.ChildNodes)
-            {
-                if (node.Name.CompareTo("map") == 0)
-                {
-                    InputAction input = (InputAction)Enum.Parse(typeof(InputAction), XmlHelper.getStringFromAttribute(node.Attributes["input"]));
-                    GameAction action = (GameAction)Enum.Parse(typeof(GameAction), XmlHelper.getStringFromAttribute(node.Attributes["action"]));
-                    m_mapping[input] = action;
-                }
-            }
+            loadMapping(device, m_mapping);
         }
 
         public override void update(bool bSendRelease)
