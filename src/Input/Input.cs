@@ -64,9 +64,9 @@ namespace GE.Input
             }
             catch (System.IO.FileNotFoundException e)
             {
-                // Only a missing file is caught, and execution carries on, so the DocumentElement
-                // read below runs on an empty document.
+                // Only a missing file is caught; the game then exits with no devices to read.
                 Logger.Instance.error(this, e, "Control file not found.");
+                return;
             }
             XmlElement rootNode = inputXml.DocumentElement;
             XmlNodeList deviceNodes = rootNode.ChildNodes;
@@ -88,6 +88,9 @@ namespace GE.Input
             // Compares against the game clock, so a pause set with pause() also stretches while
             // the clock is stopped.
             if (m_pauseEnd > Clock.instance.millisecs)
+                return;
+            // No control file was found: there is no device to read while the game exits.
+            if (_device360Pad == null && _deviceKeyboard == null)
                 return;
 
             switch (Mode)

@@ -149,8 +149,7 @@ namespace GE.Physics
             {
                 Vector2 overlap = Vector2.Zero;
                 eCollisionSide colSide = eCollisionSide.eNone;
-                // Both casts require rectangles.
-                getCollisionOverlap((ShapeRectangle)shape, (ShapeRectangle)entity, ref overlap, ref colSide);
+                getCollisionOverlap(shape, entity, ref overlap, ref colSide);
                 return new CollisionResult(shape._refToOwner, overlap, colSide);
             }
         }
@@ -196,9 +195,7 @@ namespace GE.Physics
                     {
                         Vector2 overlap = Vector2.Zero;
                         eCollisionSide colSide = eCollisionSide.eNone;
-                        // Every hit is cast to ShapeRectangle, so a circle on either side throws
-                        // here.
-                        getCollisionOverlap((ShapeRectangle)shape, (ShapeRectangle)s, ref overlap, ref colSide);
+                        getCollisionOverlap(shape, s, ref overlap, ref colSide);
                         result.Overlap += overlap;
                         bOk = true;
                     }
@@ -225,7 +222,7 @@ namespace GE.Physics
             {
                 Vector2 overlap = Vector2.Zero;
                 eCollisionSide colSide = eCollisionSide.eNone;
-                getCollisionOverlap((ShapeRectangle)shape, (ShapeRectangle)entity, ref overlap, ref colSide);
+                getCollisionOverlap(shape, entity, ref overlap, ref colSide);
                 return new CollisionResult(shape._refToOwner, overlap, colSide);
             }
         }
@@ -312,14 +309,14 @@ namespace GE.Physics
         /// <summary>
         /// récupère l'overlap lorsqu'il y a collision
         /// </summary>
-        /// <param name="staticShape">le rectangle fixe</param>
-        /// <param name="dynamicShape">le rectangle dynamique</param>
+        /// <param name="staticShape">la shape fixe</param>
+        /// <param name="dynamicShape">la shape dynamique</param>
         /// <param name="overlap">la valeur de l'overlap</param>
         /// <param name="side">le côté de la collision</param>
-        public void getCollisionOverlap(ShapeRectangle staticShape, ShapeRectangle dynamicShape, ref Vector2 overlap, ref eCollisionSide side)
+        public void getCollisionOverlap(Shape staticShape, Shape dynamicShape, ref Vector2 overlap, ref eCollisionSide side)
         {
-            Vector2[] staticShapeBoundingBox = staticShape.getOrientedBoundingBox();
-            Vector2[] dynamicShapeBoundingBox = dynamicShape.getOrientedBoundingBox();
+            Vector2[] staticShapeBoundingBox = getBoundingBox(staticShape);
+            Vector2[] dynamicShapeBoundingBox = getBoundingBox(dynamicShape);
 
             // Left/right penetration: distance from the static box's first corner X to the dynamic
             // box's second corner X, and the reverse. The smaller magnitude picks the side to push
@@ -376,6 +373,19 @@ namespace GE.Physics
                 overlap = Vector2.UnitY * penetrationY;
                 side = sideY;
             }
+        }
+
+        /// <summary>
+        /// The corners of a rectangle, or of the square around a circle, in the same order: top
+        /// left, top right, bottom right, bottom left.
+        /// </summary>
+        private Vector2[] getBoundingBox(Shape s)
+        {
+            if (s._typeOfShape == eTypeShape.eRectangleShape)
+                return ((ShapeRectangle)s).getOrientedBoundingBox();
+            float r = ((ShapeCircle)s).m_radius;
+            return new Vector2[] { s._v2position + new Vector2(-r, -r), s._v2position + new Vector2(r, -r),
+                s._v2position + new Vector2(r, r), s._v2position + new Vector2(-r, r) };
         }
 
         /// <summary>

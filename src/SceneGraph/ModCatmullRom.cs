@@ -58,6 +58,8 @@ namespace GE.SceneGraph
             p3 = 1;
             p4 = 2;
 
+            _bBackward = false;
+            _bForward = true;
             _isOver = false;
         }
 
@@ -82,6 +84,7 @@ namespace GE.SceneGraph
                 _timeBetweenWaypoint = _waypointList[p3].m_time;
 
                 p1 = _waypointList.Count - 1;
+                p4 = p4 % _waypointList.Count;
             }
 
             if (_fAmount >= 1)
@@ -130,8 +133,10 @@ namespace GE.SceneGraph
                     p2 = p1; p3 = p2 - 1;
                     p4 = p3 - 1; if (p4 < 0) p4 = 0;
 
+                    // Going backward the segment from p2 to p3 is the one that ends at p2 going
+                    // forward, so its duration is stored on p2.
                     _timeStartStep = Clock.instance.millisecs;
-                    _timeBetweenWaypoint = _waypointList[p3].m_time;
+                    _timeBetweenWaypoint = _waypointList[p2].m_time;
 
                     _v2Position = _waypointList[p2].m_position;
 
@@ -166,7 +171,7 @@ namespace GE.SceneGraph
                 else increaseIndexForward();
 
                 _timeStartStep = Clock.instance.millisecs;
-                _timeBetweenWaypoint = _waypointList[p3].m_time;
+                _timeBetweenWaypoint = _waypointList[_bBackward ? p2 : p3].m_time;
 
                 _v2Position = _waypointList[p2].m_position;
 
@@ -185,6 +190,7 @@ namespace GE.SceneGraph
             {
                 _timeStartStep = Clock.instance.millisecs;
                 _timeBetweenWaypoint = _waypointList[p3].m_time;
+                if (p4 > _waypointList.Count - 1) p4 = _waypointList.Count - 1;
             }
 
             //Finish

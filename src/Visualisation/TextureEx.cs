@@ -190,12 +190,27 @@ namespace GE.Visualisation
         {
             Debug.Assert(idSprite >= 0);
 
-            // This overload reads only the rectangle list, so on a grid sheet the list is empty
-            // and any id fails the assert.
-            Debug.Assert(idSprite < m_arraySprite.Count);
+            Rectangle source;
+            Rectangle dest;
+            if (m_simpleSprite)
+            {
+                Debug.Assert(idSprite < m_totalNbOfSprite);
+                source = new Rectangle(
+                        (idSprite % m_nbOfSpritePerRow) * m_spriteWidth,
+                        (idSprite / m_nbOfSpritePerRow) * m_spriteHeight,
+                        m_spriteWidth,
+                        m_spriteHeight);
 
-            Rectangle source = m_arraySprite[idSprite];
-            Rectangle dest = new Rectangle((int)position.X, (int)position.Y, source.Width, source.Height);
+                dest = new Rectangle((int)position.X, (int)position.Y,
+                    m_spriteWidth, m_spriteHeight);
+            }
+            else
+            {
+                Debug.Assert(idSprite < m_arraySprite.Count);
+
+                source = m_arraySprite[idSprite];
+                dest = new Rectangle((int)position.X, (int)position.Y, source.Width, source.Height);
+            }
 
             sprite.Draw(m_texture, dest, source, tint, 0f, Vector2.Zero, flip, .5f);
         }

@@ -135,6 +135,33 @@ namespace GE.Tests
         }
 
         [Fact]
+        public void enemiesComeBackFromDeathAsAtTheirStart()
+        {
+            WorldTests.play(false, hero =>
+            {
+                WorldTests.landed(hero);
+                EnemyManager.Instance.deactivate();
+                // A napalm waiting to respawn is out of sight and harmless at its start point.
+                NapalmEntity napalm = WorldTests.entities().OfType<NapalmEntity>().Single();
+                napalm.activate();
+                napalm.die();
+                hero.Position = new Vector2(1030, hero.Position.Y);
+                WorldTests.frames(300);
+                Assert.Equal(16, hero.HP);
+
+                // A pogobot that died while falling starts a new fall, slow, when activated again.
+                PogobotEntity pogobot = WorldTests.entities().OfType<PogobotEntity>().First();
+                pogobot.activate(new Vector2(600, 100));
+                WorldTests.frames(100);
+                pogobot.die();
+                Thread.Sleep(500);
+                pogobot.activate(new Vector2(600, 100));
+                pogobot.update();
+                Assert.InRange(pogobot.Position.Y, 100f, 100.5f);
+            });
+        }
+
+        [Fact]
         public void shrapnelHurtsTheHeroOnTouchAndEndsOnThePlatform()
         {
             WorldTests.play(false, hero =>

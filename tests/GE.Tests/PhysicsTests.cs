@@ -55,6 +55,27 @@ namespace GE.Tests
         }
 
         [Fact]
+        public void circlesGiveTheOverlapOfTheSquareAroundThem()
+        {
+            run(() =>
+            {
+                Shape ball = P.createCircle(10, null);
+                ball._v2position = new Vector2(50, 50);
+                ball._iGroup = (int)ePhysicGroup.ePhysicEnemy;
+                DynamicShapeRectangle hero = box(20, 20, 40, 25);
+                hero._iGroup = (int)ePhysicGroup.ePhysicPlayer;
+                CollisionResult res = P.checkFirstRegisteredCollisionEx(hero, -1);
+                Assert.Equal(eCollisionSide.eBottom, res.Side);
+                Assert.Equal(new Vector2(0, -6), res.Overlap);
+
+                res = P.checkRegisteredCollisionEx(ball);
+                Assert.Equal(eCollisionSide.eTop, res.Side);
+                Assert.Equal(new Vector2(0, 6), res.Overlap);
+                Assert.Equal(new Vector2(0, 6), P.checkAllRegisteredCollisionEx(ball, (int)ePhysicGroup.ePhysicPlayer).Overlap);
+            });
+        }
+
+        [Fact]
         public void shapeOutsideGroupMaskIsNotReturned()
         {
             run(() =>

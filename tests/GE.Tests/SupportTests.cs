@@ -100,6 +100,7 @@ namespace GE.Tests
             {
                 Thread.Sleep(2);
                 mod.update();
+                Assert.False(float.IsNaN(mod.Position.X) || float.IsNaN(mod.Position.Y));
                 int i = waypoints.FindIndex(w => w.m_position == mod.Position);
                 if (i >= 0 && (list.Count == 0 || list[list.Count - 1] != i))
                     list.Add(i);
@@ -116,6 +117,13 @@ namespace GE.Tests
             Assert.Equal(1, reached(mod, waypoints, 4)[0]);
             Assert.True(mod.isPathOver);
             Assert.InRange(Vector2.Distance(mod.Position, waypoints[2].m_position), 0f, 25f);
+
+            List<TimePosPair> two = waypoints.GetRange(0, 2);
+            mod = new ModCatmullRom();
+            mod.Path = two;
+            reached(mod, two, 4);
+            Assert.True(mod.isPathOver);
+            Assert.InRange(Vector2.Distance(mod.Position, two[1].m_position), 0f, 25f);
         }
 
         [Fact]
@@ -127,10 +135,18 @@ namespace GE.Tests
             loop.Loop = true;
             Assert.Equal(new List<int> { 1, 2, 0, 1 }, reached(loop, waypoints, 4));
             Assert.False(loop.isPathOver);
+            List<TimePosPair> two = waypoints.GetRange(0, 2);
+            loop = new ModCatmullRom();
+            loop.Path = two;
+            loop.Loop = true;
+            Assert.Equal(new List<int> { 1, 0, 1 }, reached(loop, two, 3));
 
             ModCatmullRom turn = new ModCatmullRom();
             turn.Path = waypoints;
             turn.BackAndForth = true;
+            // No segment ends on the first waypoint going forward, so its time is 0; going back,
+            // each segment takes the time of the waypoint it left.
+            waypoints[0].m_time = 0;
             Assert.Equal(new List<int> { 1, 2, 1, 0, 1 }, reached(turn, waypoints, 5));
         }
 

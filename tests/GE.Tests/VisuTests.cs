@@ -84,6 +84,17 @@ namespace GE.Tests
         }
 
         [Fact]
+        public void gridSheetDrawsItsSpritesFlippedAndTinted()
+        {
+            draw(() =>
+            {
+                TextureEx sheet = new TextureEx();
+                Assert.True(sheet.loadTexture(V.Content, "Sheet/enemysheet", 8, 8, 2, 4, null));
+                sheet.displaySprite(V.SpriteBatch, 3, Vector2.Zero, SpriteEffects.FlipHorizontally, Color.Red);
+            });
+        }
+
+        [Fact]
         public void tilesetLooksUpSpritesByName()
         {
             GameThread.run(() =>

@@ -161,10 +161,10 @@ namespace GE.World.Entities
                     break;
             }
 
-            // hurt player
+            // hurt player, unless waiting to respawn
             CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlayer);
 
-            if (result != null)
+            if (result != null && _shape._bCollisionEnable)
             {
                 World.Instance.PlayerEntity.hurt(_iDamages);
             }
@@ -231,6 +231,7 @@ namespace GE.World.Entities
             {
                 _innerState = eState.eStateNapalm;
                 _bPreState = true;
+                _shape._bCollisionEnable = true;
             }
         }
         #endregion
@@ -255,6 +256,8 @@ namespace GE.World.Entities
         {
             _innerState = eState.eStateWaitRespawn;
             _bPreState = true;
+            // Out of sight while waiting, so it can neither hurt nor be shot.
+            _shape._bCollisionEnable = false;
 
             // The explosion is centred on the sprite by adding half its size.
             ExplosionManager.Instance.activate(_iIdAnimationExplosion, Position + _v2AnimationOffset);

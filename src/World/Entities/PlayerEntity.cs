@@ -1915,7 +1915,7 @@ namespace GE.World.Entities
                 else
                 {
                     v2Tmp.Normalize();
-                    this._v2DashPreviousFramePosition[0] = this.Position - v2Tmp * fSpeedOfDash;
+                    this._v2DashPreviousFramePosition[0] -= v2Tmp * fSpeedOfDash;
                 }
             }
             else if (this.Position != this._v2DashPreviousFramePosition[1])
@@ -1928,7 +1928,7 @@ namespace GE.World.Entities
                 else
                 {
                     v2Tmp.Normalize();
-                    this._v2DashPreviousFramePosition[1] = this.Position - v2Tmp * fSpeedOfDash;
+                    this._v2DashPreviousFramePosition[1] -= v2Tmp * fSpeedOfDash;
                 }
             }
             else if (this.Position != this._v2DashPreviousFramePosition[2])
@@ -1941,7 +1941,7 @@ namespace GE.World.Entities
                 else
                 {
                     v2Tmp.Normalize();
-                    this._v2DashPreviousFramePosition[2] = this.Position - v2Tmp * fSpeedOfDash;
+                    this._v2DashPreviousFramePosition[2] -= v2Tmp * fSpeedOfDash;
                 }
             }
         }

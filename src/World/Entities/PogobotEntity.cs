@@ -119,9 +119,10 @@ namespace GE.World.Entities
 
         public void activate(Microsoft.Xna.Framework.Vector2 position)
         {
-            // The pogobot always enters in the fall state and keeps the last side speed, which is
-            // zero for a fresh instance.
+            // The pogobot always enters in the fall state, from its entry block, and keeps the
+            // last side speed, which is zero for a fresh instance.
             _eState = eStatePobogot.eSateFall;
+            _bPreState = true;
             _shape._bCollisionEnable = true;
 
             _v2Position = position;
