@@ -79,7 +79,7 @@ namespace GE.World.Entities
                                                                         iHeight,
                                                                         Microsoft.Xna.Framework.Vector2.Zero,
                                                                         this);
-            _shape._iGroup = 4;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
 
             // Collision stays off until activate.
             _shape._bCollisionEnable = false;
@@ -147,14 +147,14 @@ namespace GE.World.Entities
         private void updateCollision()
         {
             GE.Physics.CollisionResult result = GE.Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape,
-                                                                                                             3);
+                                                                                                             (int)ePhysicGroup.ePhysicPlayer | (int)ePhysicGroup.ePhysicPlatform);
             if (result == null)
                 return;
 
             die();
 
-            // Any collision with group 3 destroys the bomb, but damage applies only when the hit
-            // entity is on the player's side.
+            // Any collision with the player or a platform destroys the bomb, but damage applies
+            // only when the hit entity is on the player's side.
             if(result.Entity.Side == eSide.eSidePlayer)
                 World.Instance.PlayerEntity.hurt(Damages);
         }

@@ -699,7 +699,7 @@ namespace GE.World.Entities
                 else
                     setPosition(this.Position + this._v2RunningSpeed);
 
-                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform | (int)ePhysicGroup.ePhysicPlatform);
+                CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform);
                 if (res != null)
                 {
                     this.setPosition(this.Position + res.Overlap);
@@ -719,7 +719,7 @@ namespace GE.World.Entities
                 else
                 {
                     setPosition(this.Position + this._v2WallFallingSpeed);
-                    CollisionResult res2 = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform | (int)ePhysicGroup.ePhysicPlatform);
+                    CollisionResult res2 = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform);
                     if (res2 != null)
                     {
                         setPosition(this.Position + res2.Overlap);
@@ -846,7 +846,7 @@ namespace GE.World.Entities
                     else
                         setPosition(this.Position + this._v2RunningSpeed);
 
-                    CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform | (int)ePhysicGroup.ePhysicPlatform);
+                    CollisionResult res = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform);
                     if (res != null)
                     {
                         this.setPosition(this.Position + res.Overlap);
@@ -864,7 +864,7 @@ namespace GE.World.Entities
                     else
                     {
                         setPosition(this.Position + this._v2WallFallingSpeed);
-                        CollisionResult res2 = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform | (int)ePhysicGroup.ePhysicPlatform);
+                        CollisionResult res2 = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(this._dshPhysicShape, (int)ePhysicGroup.ePhysicPlatform);
                         if (res2 != null)
                         {
                             setPosition(this.Position + res2.Overlap);

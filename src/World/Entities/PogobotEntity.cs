@@ -77,7 +77,7 @@ namespace GE.World.Entities
                                                                         Microsoft.Xna.Framework.Vector2.Zero,
                                                                         this);
             _shape._bCollisionEnable = false;
-            _shape._iGroup = 4;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
             _bPreState = true;
             _side = eSide.eSideEnemy;
 
@@ -106,7 +106,7 @@ namespace GE.World.Entities
 
             _shape.resize(GE.Visualisation.Visu.Instance.getSpriteWidth(_iIdTextureGround, _iIdSpriteGround),
                           GE.Visualisation.Visu.Instance.getSpriteHeight(_iIdTextureGround, _iIdSpriteGround));
-            _shape._iGroup = 4;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
 
             _entityType = eEntityType.eEntityEnemy;
 
@@ -146,10 +146,10 @@ namespace GE.World.Entities
                     break;
             }
 
-            // Contact with group 1 hurts the player on every update while it persists. This class
-            // adds no cooldown.
+            // Contact with the player group hurts the player on every update while it persists.
+            // This class adds no cooldown.
             GE.Physics.CollisionResult result = GE.Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape,
-                                                                                                            1);
+                                                                                                            (int)ePhysicGroup.ePhysicPlayer);
             if (result != null)
             {
                 World.Instance.PlayerEntity.hurt(_iDamages);
@@ -218,8 +218,8 @@ namespace GE.World.Entities
                 _v2Position += v2MoveSpeed;
 
                 _shape._v2position = _v2Position;
-                GE.Physics.CollisionResult result = GE.Physics.Physics.Instance.checkAllRegisteredCollisionEx(_shape, 2);
-                // Collisions with group 2 only push the pogobot out, so hitting a ceiling does not
+                GE.Physics.CollisionResult result = GE.Physics.Physics.Instance.checkAllRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlatform);
+                // Collisions with platforms only push the pogobot out, so hitting a ceiling does not
                 // end the jump.
                 if (result != null)
                     _v2Position += result.Overlap;
@@ -251,7 +251,7 @@ namespace GE.World.Entities
                 _v2Position += v2MoveSpeed;
 
                 _shape._v2position = _v2Position;
-                GE.Physics.CollisionResult result = GE.Physics.Physics.Instance.checkAllRegisteredCollisionEx(_shape, 2);
+                GE.Physics.CollisionResult result = GE.Physics.Physics.Instance.checkAllRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlatform);
                 if (result == null)
                     return;
 

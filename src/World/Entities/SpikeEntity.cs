@@ -21,7 +21,7 @@ namespace GE.World.Entities
             // The rectangle's X and Y become the shape position with a zero offset, so the level
             // rectangle maps one to one onto the static shape.
             _shape = Physics.Physics.Instance.createStaticRectangle(rec.Width, rec.Height, Vector2.Zero, new Vector2(rec.X, rec.Y), 0, this);
-            _shape._iGroup = 16;
+            _shape._iGroup = (int)ePhysicGroup.ePhysicSpike;
             _shape._bCollisionEnable = true;
         }
 
@@ -29,7 +29,7 @@ namespace GE.World.Entities
         {
             // Only the first registered collision is handled per frame, so at most one entity is
             // killed per update; the second argument filters which group the spike tests against.
-            CollisionResult r = GE.Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, 1);
+            CollisionResult r = GE.Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlayer);
 
             if (r != null)
             {

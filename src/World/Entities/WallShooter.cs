@@ -125,8 +125,8 @@ namespace GE.World.Entities
             int height = Visu.Instance.getSpriteHeight(_iIdTextureClose, _iIdSpriteClose);
 
             _shape = Physics.Physics.Instance.createStaticRectangle(width, height, Vector2.Zero, _v2Position, 0.0f, this);
-            // Group 4 lets collision queries tell wall turrets apart from other shapes.
-            _shape._iGroup = 4;
+            // The enemy group, which the hero's bullets test against.
+            _shape._iGroup = (int)ePhysicGroup.ePhysicEnemy;
 
             int widthOpen = Visu.Instance.getSpriteWidth(_iIdTextureOpen, _iIdSpriteOpen);
             int heightBullet = Visu.Instance.getSpriteHeight(_iIdTextureBullet, _iIdSpriteBullet);
@@ -176,9 +176,9 @@ namespace GE.World.Entities
                     updateStateOpening();
                     break;
             }
-            // Anything in group 1 touching the turret is hurt every frame, whatever the turret's
-            // state.
-            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, 1);
+            // Anything in the player group touching the turret is hurt every frame, whatever the
+            // turret's state.
+            CollisionResult result = Physics.Physics.Instance.checkFirstRegisteredCollisionEx(_shape, (int)ePhysicGroup.ePhysicPlayer);
             if (result != null)
                 result.Entity.hurt(_iDamages);
         }
