@@ -174,8 +174,8 @@ namespace GE.Visualisation
 
             }
 
-            // Draws at fixed depth 0.5 with no tint, rotation or flip.
-            sprite.Draw(m_texture, dest, source, Color.White, 0f, Vector2.Zero, SpriteEffects.None, .5f);
+            // Draws at the default depth with no tint, rotation or flip.
+            sprite.Draw(m_texture, dest, source, Color.White, 0f, Vector2.Zero, SpriteEffects.None, m_defaultDepth);
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace GE.Visualisation
                 dest = new Rectangle((int)position.X, (int)position.Y, source.Width, source.Height);
             }
 
-            sprite.Draw(m_texture, dest, source, tint, 0f, Vector2.Zero, flip, .5f);
+            sprite.Draw(m_texture, dest, source, tint, 0f, Vector2.Zero, flip, m_defaultDepth);
         }
 
 
@@ -250,7 +250,7 @@ namespace GE.Visualisation
 
             }
 
-            sprite.Draw(m_texture, dest, source, Color.White, 0f, Vector2.Zero, flip, .5f);
+            sprite.Draw(m_texture, dest, source, Color.White, 0f, Vector2.Zero, flip, m_defaultDepth);
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace GE.Visualisation
 
             // Position and scale are given as vectors here, so the rotation center is in source
             // pixels and scaling applies around it.
-            sprite.Draw(m_texture, position, source, Color.White, orientation, rotationCenter, scale, SpriteEffects.None, .5f);
+            sprite.Draw(m_texture, position, source, Color.White, orientation, rotationCenter, scale, SpriteEffects.None, m_defaultDepth);
         }
 
         /// <summary>

@@ -201,8 +201,8 @@ namespace GE.World.Entities
             // compute acceleration
             float max = ACCELERATION_TIME - _iCurrentAccelerationTime; 
             // Upward speed shrinks linearly from 4 px per frame to 0 over the rise. At 250 ms it
-            // is -3. The 1000.0f must match ACCELERATION_TIME.
-            float accelerationProgression = max / 1000.0f;
+            // is -3.
+            float accelerationProgression = max / ACCELERATION_TIME;
             float accelerationSpeed = -UP_AND_DOWN_SPEED * accelerationProgression;
 
             // stop acceleration 'animation'

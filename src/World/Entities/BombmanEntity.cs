@@ -38,8 +38,7 @@ namespace GE.World.Entities
         private const int STATE_PREPAREATTACK_LIFETIME = 1000;
 
         /// <summary>
-        /// This is the peak jump height in pixels. It is also the exclusive bound of the action
-        /// roll in updateStatePrepareAttack, so changing it changes the action odds.
+        /// This is the peak jump height in pixels.
         /// </summary>
         private const int JUMP_HEIGHT= 100;
         private const int STATE_JUMP_LIFETIME = 1000; 
@@ -300,7 +299,7 @@ namespace GE.World.Entities
                 _fJumpDistance = +JUMP_DISTANCE;
 
                 if (_iDirection == 1)
-                    _fJumpDistance = -200.0f;
+                    _fJumpDistance = -JUMP_DISTANCE;
             }
 
             bool result = jump(_fJumpDistance, _v2StartPosition, _iStateBirthTime[(int)_innerState], STATE_JUMP_LIFETIME);
@@ -331,7 +330,7 @@ namespace GE.World.Entities
                 _fJumpDistance = +JUMP_DISTANCE; 
 
                 if (_iDirection == -1)
-                    _fJumpDistance = -200.0f;
+                    _fJumpDistance = -JUMP_DISTANCE;
             }
 
             bool result = jump(_fJumpDistance, _v2StartPosition, _iStateBirthTime[(int)_innerState], STATE_JUMP_LIFETIME);
@@ -395,7 +394,7 @@ namespace GE.World.Entities
 
             // Next(100) yields 0 to 99: 0–70 is attack (71%), 71–80 is jump on player, 81–90 is
             // jump forward, and 91–99 is jump backward (9%).
-            int iGeneratedValue = _randomGenerator.Next(JUMP_HEIGHT);
+            int iGeneratedValue = _randomGenerator.Next(100);
 
             if (iGeneratedValue <= 70)
                 changeInnerState(eState.eStateAttack);

@@ -201,7 +201,7 @@ namespace GE.World.Entities
 
             //	acceleration
             float fTimeValue = ACCELERATION_TIME - _iCurrentAccelerationTime;
-            float fSpeed = fTimeValue / 1000.0f;
+            float fSpeed = fTimeValue / ACCELERATION_TIME;
             float fUpSpeed = -UP_AND_DOWN_SPEED * fSpeed;
 
             // This is tested after the speed is computed, so the frame at exactly 1000 ms still
@@ -243,7 +243,7 @@ namespace GE.World.Entities
             float fSpeed = fTimeValue / 1000.0f;
             // Falling speed grows by 4 units per frame each second with no cap, and the side speed
             // from the jump keeps applying.
-            float fUpSpeed = 4 * fSpeed;
+            float fUpSpeed = UP_AND_DOWN_SPEED * fSpeed;
 
             {
                 //	Pos
