@@ -572,15 +572,12 @@ namespace GE.Physics
                 // calcul des minimas/maximas des seg entity 1
                 float entity1Min = 0.0f;
                 float entity1Max = 0.0f;
-                // polygonProjection takes its outputs as (min, max), but these are passed as (max,
-                // min). The names end up swapped, which is harmless only because checkOverlap
-                // sorts each pair itself.
-                polygonProjection(projectionLine, boundingBoxEntity1, ref entity1Max, ref entity1Min);
+                polygonProjection(projectionLine, boundingBoxEntity1, ref entity1Min, ref entity1Max);
 
                 // calcul des minimas/maximas des seg entity 2
                 float entity2Min = 0.0f;
                 float entity2Max = 0.0f;
-                polygonProjection(projectionLine, boundingBoxEntity2, ref entity2Max, ref entity2Min);
+                polygonProjection(projectionLine, boundingBoxEntity2, ref entity2Min, ref entity2Max);
 
                 // vérifie l'overlap
                 if (checkOverlap(entity1Max, entity1Min, entity2Max, entity2Min) == false)
@@ -605,12 +602,12 @@ namespace GE.Physics
             // calcul des minimas/maximas des seg entity 1
             float rectangleMin = 0.0f;
             float rectangleMax = 0.0f;
-            polygonProjection(axe, boundingBoxRect, ref rectangleMax, ref rectangleMin);
+            polygonProjection(axe, boundingBoxRect, ref rectangleMin, ref rectangleMax);
 
             // calcul des minimas/maximas des seg entity 2
             float circleMin = 0.0f;
             float circleMax = 0.0f;
-            circleProjection(axe, circle._v2position, circle.m_radius, ref circleMax, ref circleMin);
+            circleProjection(axe, circle._v2position, circle.m_radius, ref circleMin, ref circleMax);
 
             // vérifie l'overlap
             if (checkOverlap(rectangleMax, rectangleMin, circleMax, circleMin) == false)
@@ -631,10 +628,10 @@ namespace GE.Physics
                 projectionLine.Normalize();
 
                 // calcul des minimas/maximas des seg entity 1
-                polygonProjection(projectionLine, boundingBoxRect, ref rectangleMax, ref rectangleMin);
+                polygonProjection(projectionLine, boundingBoxRect, ref rectangleMin, ref rectangleMax);
 
                 // calcul des minimas/maximas des seg entity 2
-                circleProjection(projectionLine, circle._v2position, circle.m_radius, ref circleMax, ref circleMin);
+                circleProjection(projectionLine, circle._v2position, circle.m_radius, ref circleMin, ref circleMax);
 
                 // vérifie l'overlap
                 if (checkOverlap(rectangleMax, rectangleMin, circleMax, circleMin) == false)

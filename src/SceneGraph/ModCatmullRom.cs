@@ -240,17 +240,17 @@ namespace GE.SceneGraph
 
         void calculateOrientation(Vector2 p1, Vector2 p2, Vector2 p3, Vector2 p4, float amount)
         {
-            Vector2 tmpDepth = new Vector2();
-            derivativeCatmullRom(p1, p2, p3, p4, amount, ref tmpDepth);
+            Vector2 v2Tangent = new Vector2();
+            derivativeCatmullRom(p1, p2, p3, p4, amount, ref v2Tangent);
             // A zero tangent, for example when all four points coincide, cannot be normalised and
             // gives a meaningless angle.
-            tmpDepth.Normalize();
+            v2Tangent.Normalize();
 
-            float dotX = Vector2.Dot(tmpDepth, Vector2.UnitX);
+            float dotX = Vector2.Dot(v2Tangent, Vector2.UnitX);
             // Acos gives only 0 to pi, so the sign of the Y component decides whether the angle is
             // mirrored to 2pi minus it, making the full range 0 to 2pi.
             float angleX = (float)Math.Acos(dotX);
-            float dotY = Vector2.Dot(tmpDepth, Vector2.UnitY);
+            float dotY = Vector2.Dot(v2Tangent, Vector2.UnitY);
             float angleY = (float)Math.Acos(dotY);
 
             _fOrientation = angleX;

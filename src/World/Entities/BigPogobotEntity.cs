@@ -15,10 +15,10 @@ namespace GE.World.Entities
     internal class BigPogobotEntity : EnemyEntity
     {
         #region types
-        private enum eStatePobogot
+        private enum eStatePogobot
         {
             eStateJump,
-            eSateFall,
+            eStateFall,
             eStateGround,
             eStateCount
         }
@@ -40,7 +40,7 @@ namespace GE.World.Entities
         #endregion
 
         #region members
-        private eStatePobogot _eState;
+        private eStatePogobot _eState;
 
         private int _iIdTextureGround;
         private int _iIdSpriteGround;
@@ -118,7 +118,7 @@ namespace GE.World.Entities
         public override void activate()
         {
             // Activation starts in the fall state so the enemy first drops onto the ground.
-            _eState = eStatePobogot.eSateFall;
+            _eState = eStatePogobot.eStateFall;
             _shape._bCollisionEnable = true;
 
             _shape._v2position = Position;
@@ -133,13 +133,13 @@ namespace GE.World.Entities
         {
             switch (_eState)
             {
-                case eStatePobogot.eStateGround:
+                case eStatePogobot.eStateGround:
                     updateStateGround();
                     break;
-                case eStatePobogot.eSateFall:
+                case eStatePogobot.eStateFall:
                     updateStateFall();
                     break;
-                case eStatePobogot.eStateJump:
+                case eStatePogobot.eStateJump:
                     updateStateJump();
                     break;
             }
@@ -164,7 +164,7 @@ namespace GE.World.Entities
             // wait time to go into jump state
             if (Clock.instance.millisecs >= _iStartTimeGround + ACCELERATION_TIME)
             {
-                _eState = eStatePobogot.eStateJump;
+                _eState = eStatePogobot.eStateJump;
                 _bPreState = true;
             }
         }
@@ -187,28 +187,28 @@ namespace GE.World.Entities
 
                 _iTarget = (int)World.Instance.PlayerPosition.X;
 
-                double direction = _rGen.NextDouble();
+                double dRandSpeed = _rGen.NextDouble();
 
                 // The int cast truncates toward zero, adding 0 to 3 in the jump direction, so the
                 // side speed is 1 to 4 px per frame. For example, dir -1 with a roll of 0.3 gives
                 // -1 + (int)(-1.2) = -2.
-                _iCurrentSideSpeed += (int)(direction * _iDirection * 4);
+                _iCurrentSideSpeed += (int)(dRandSpeed * _iDirection * 4);
 
             }
 
             _iCurrentAccelerationTime = Clock.instance.millisecs - _iAccelerationStartTime;
 
             // compute acceleration
-            float max = ACCELERATION_TIME - _iCurrentAccelerationTime; 
+            float fRemainingTime = ACCELERATION_TIME - _iCurrentAccelerationTime; 
             // Upward speed shrinks linearly from 4 px per frame to 0 over the rise. At 250 ms it
             // is -3.
-            float accelerationProgression = max / ACCELERATION_TIME;
+            float accelerationProgression = fRemainingTime / ACCELERATION_TIME;
             float accelerationSpeed = -UP_AND_DOWN_SPEED * accelerationProgression;
 
             // stop acceleration 'animation'
             if (_iCurrentAccelerationTime > ACCELERATION_TIME)
             {
-                _eState = eStatePobogot.eSateFall;
+                _eState = eStatePogobot.eStateFall;
                 _bPreState = true;
             }
             else
@@ -256,7 +256,7 @@ namespace GE.World.Entities
             // stop acceleration 'animation'
             if (overlap.Overlap.Y < 0)
             {
-                _eState = eStatePobogot.eStateGround;
+                _eState = eStatePogobot.eStateGround;
                 _bPreState = true;
             }
         }
@@ -272,13 +272,13 @@ namespace GE.World.Entities
 
             switch(_eState)
             {
-                case eStatePobogot.eStateGround:
+                case eStatePogobot.eStateGround:
                     Visu.Instance.displaySprite(_iIdTextureGround, _iIdSpriteGround, ScreenPosition, flip);
                     break;
-                case eStatePobogot.eSateFall:
+                case eStatePogobot.eStateFall:
                     Visu.Instance.displaySprite(_iIdTextureJump, _iIdSpriteJump, ScreenPosition, flip);
                     break;
-                case eStatePobogot.eStateJump:
+                case eStatePogobot.eStateJump:
                     Visu.Instance.displaySprite(_iIdTextureJump, _iIdSpriteJump, ScreenPosition, flip);
                     break;
             }

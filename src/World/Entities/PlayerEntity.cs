@@ -349,8 +349,8 @@ namespace GE.World.Entities
             this._iDashTime = animationDash.FrameCount * animationDash.offsetTime;
             this._iOneThirdDashTime = this._iDashTime / 3;
             this._iTwoThirdDashTime = 2 * this._iOneThirdDashTime;
-            Animation animationWallJumpr = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDWallJumpRight]);
-            this._iWallJumpTime = animationWallJumpr.FrameCount * animationWallJumpr.offsetTime;
+            Animation animationWallJump = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDWallJumpRight]);
+            this._iWallJumpTime = animationWallJump.FrameCount * animationWallJump.offsetTime;
 
             int iTextureId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIdMissionStart]).indexTexture;
             int iSpriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIdMissionStart]).idFirstSprite;
@@ -748,12 +748,12 @@ namespace GE.World.Entities
                 this._bShootAgain = false;
 
                 Vector2 spawnPosition = this.Position;
-                int horizontalOffset = 20;
-                int verticalOffset = 30;
+                int verticalOffset = 20;
+                int horizontalOffset = 30;
                 if (this._playerDirection == ePlayerDirection.eDirectionRight)
-                    spawnPosition += new Vector2(0, horizontalOffset);
+                    spawnPosition += new Vector2(0, verticalOffset);
                 else
-                    spawnPosition += new Vector2(verticalOffset, horizontalOffset);
+                    spawnPosition += new Vector2(horizontalOffset, verticalOffset);
 
                 // Fires opposite to the facing direction, away from the wall being held.
                 shoot(spawnPosition, (int)this._playerDirection * -1);
@@ -1026,17 +1026,17 @@ namespace GE.World.Entities
                 this._bShootAgain = false;
 
                 Vector2 spawnPosition = this.Position;
-                int horizontalOffset = 10;
-                int verticalOffset = 30;
+                int verticalOffset = 10;
+                int horizontalOffset = 30;
                 // Here a left-facing shot spawns at the unshifted x, and a right-facing one is
                 // moved 30 along x. Both are moved 10 along y.
                 if (this._playerDirection == ePlayerDirection.eDirectionLeft)
                 {
-                    spawnPosition += new Vector2(0, horizontalOffset);
+                    spawnPosition += new Vector2(0, verticalOffset);
                 }
                 else
                 {
-                    spawnPosition += new Vector2(verticalOffset, horizontalOffset);
+                    spawnPosition += new Vector2(horizontalOffset, verticalOffset);
                 }
                 shoot(spawnPosition, (int)this._playerDirection);
             }
@@ -1300,16 +1300,16 @@ namespace GE.World.Entities
                 this._bShootAgain = false;
                 this._bInputGameActionReleased[(int)GameAction.Shoot] = false;
                 Vector2 spawnPosition = this.Position;
-                int horizontalOffset = 10;
-                int verticalOffset = 30;
+                int verticalOffset = 10;
+                int horizontalOffset = 30;
 
                 if (this._playerDirection == ePlayerDirection.eDirectionLeft)
                 {
-                    spawnPosition += new Vector2(0, horizontalOffset);
+                    spawnPosition += new Vector2(0, verticalOffset);
                 }
                 else
                 {
-                    spawnPosition += new Vector2(verticalOffset, horizontalOffset);
+                    spawnPosition += new Vector2(horizontalOffset, verticalOffset);
                 }
 
                 shoot(spawnPosition, (int)this._playerDirection);
@@ -1401,16 +1401,16 @@ namespace GE.World.Entities
                 this._bShootAgain = false;
 
                 Vector2 spawnPosition = this.Position;
-                int horizontalOffset = 12;
-                int verticalOffset = 30;
+                int verticalOffset = 12;
+                int horizontalOffset = 30;
 
                 if (this._playerDirection == ePlayerDirection.eDirectionLeft)
                 {
-                    spawnPosition += new Vector2(0, horizontalOffset);
+                    spawnPosition += new Vector2(0, verticalOffset);
                 }
                 else
                 {
-                    spawnPosition += new Vector2(verticalOffset, horizontalOffset);
+                    spawnPosition += new Vector2(horizontalOffset, verticalOffset);
                 }
 
                 shoot(spawnPosition, (int)this._playerDirection);
@@ -1624,16 +1624,16 @@ namespace GE.World.Entities
                 this._bShootAgain = false;
 
                 Vector2 spawnPosition = this.Position;
-                int horizontalOffset = 12;
-                int verticalOffset = 30;
+                int verticalOffset = 12;
+                int horizontalOffset = 30;
 
                 if (this._playerDirection == ePlayerDirection.eDirectionLeft)
                 {
-                    spawnPosition += new Vector2(0, horizontalOffset);
+                    spawnPosition += new Vector2(0, verticalOffset);
                 }
                 else
                 {
-                    spawnPosition += new Vector2(verticalOffset, horizontalOffset);
+                    spawnPosition += new Vector2(horizontalOffset, verticalOffset);
                 }
 
                 shoot(spawnPosition, (int)this._playerDirection);
@@ -1699,8 +1699,8 @@ namespace GE.World.Entities
         /// </summary>
         public override void render()
         {
-            int i_Id = -1;
-            int i_spriteId = -1;
+            int iIdTexture = -1;
+            int iIdSprite = -1;
             Vector2 posDecal = new Vector2();
             SpriteEffects options = SpriteEffects.None;
             if (this._playerDirection == ePlayerDirection.eDirectionLeft)
@@ -1740,57 +1740,57 @@ namespace GE.World.Entities
                     // offset. They are drawn from farthest (2) to nearest (0) so nearer ghosts
                     // overlap farther ones, and the hero is drawn last, on top. The ghost
                     // positions are in world space and are moved into screen space here.
-                    i_Id = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight]).indexTexture;
+                    iIdTexture = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight]).indexTexture;
                     if (this._iAnimationCurrentFrame != -1)
                     {
                         posDecal = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight]).getOffset(this._iAnimationCurrentFrame);
-                        i_spriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight]).getIndexSprite(this._iAnimationCurrentFrame);
+                        iIdSprite = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight]).getIndexSprite(this._iAnimationCurrentFrame);
                     }
                     else
                     {
                         posDecal = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight]).getOffset(0);
-                        i_spriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight]).idFirstSprite;
+                        iIdSprite = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight]).idFirstSprite;
                     }
 
 
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[2] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[1] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[0] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[2] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[1] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[0] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
                     this._bAnimationOver = Visu.Instance.displayAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight], this.ScreenPosition, ref this._iAnimationCurrentFrame, ref this._iAnimationCurrentTime, options);
                     break;
                 case ePlayerState.StartDash:
-                    i_Id = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight]).indexTexture;
+                    iIdTexture = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight]).indexTexture;
                     if (this._iAnimationCurrentFrame != -1)
                     {
                         posDecal = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight]).getOffset(this._iAnimationCurrentFrame);
-                        i_spriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight]).getIndexSprite(this._iAnimationCurrentFrame);
+                        iIdSprite = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight]).getIndexSprite(this._iAnimationCurrentFrame);
                     }
                     else
                     {
                         posDecal = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight]).getOffset(0);
-                        i_spriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight]).idFirstSprite;
+                        iIdSprite = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight]).idFirstSprite;
                     }
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[2] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[1] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[0] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[2] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[1] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[0] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
                     this._bAnimationOver = Visu.Instance.displayAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight], this.ScreenPosition, ref this._iAnimationCurrentFrame, ref this._iAnimationCurrentTime, options);
                     break;
                 case ePlayerState.Dash:
 
-                    i_Id = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight]).indexTexture;
+                    iIdTexture = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight]).indexTexture;
                     if (this._iAnimationCurrentFrame != -1)
                     {
                         posDecal = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight]).getOffset(this._iAnimationCurrentFrame);
-                        i_spriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight]).getIndexSprite(this._iAnimationCurrentFrame);
+                        iIdSprite = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight]).getIndexSprite(this._iAnimationCurrentFrame);
                     }
                     else
                     {
                         posDecal = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight]).getOffset(0);
-                        i_spriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight]).idFirstSprite;
+                        iIdSprite = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight]).idFirstSprite;
                     }
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[2] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[1] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
-                    Visu.Instance.displaySprite(i_Id, i_spriteId, this._v2DashPreviousFramePosition[0] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[2] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[1] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
+                    Visu.Instance.displaySprite(iIdTexture, iIdSprite, this._v2DashPreviousFramePosition[0] - World.Instance.CameraPosition + posDecal, options, Color.HotPink);
                     this._bAnimationOver = Visu.Instance.displayAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight], this.ScreenPosition, ref this._iAnimationCurrentFrame, ref this._iAnimationCurrentTime, options);
                     break;
                 case ePlayerState.WallLanding:
@@ -1821,8 +1821,8 @@ namespace GE.World.Entities
                         if (iFrame < 0)
                             iFrame = 0;
                         int iSpriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDClimb]).getIndexSprite(iFrame);
-                        Vector2 iOffSet = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDClimb]).getOffset(iFrame);
-                        Visu.Instance.displaySprite(iTextureId, iSpriteId, ScreenPosition + iOffSet);
+                        Vector2 v2Offset = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIDClimb]).getOffset(iFrame);
+                        Visu.Instance.displaySprite(iTextureId, iSpriteId, ScreenPosition + v2Offset);
                     }
                     break;
                 case ePlayerState.StartMission:

@@ -8,10 +8,10 @@ namespace GE.World.Entities
     /// </summary>
     class PogobotEntity : EnemyEntity
     {
-        private enum eStatePobogot
+        private enum eStatePogobot
         {
             eStateJump,
-            eSateFall,
+            eStateFall,
             eStateGround,
             eStateCount
         }
@@ -29,7 +29,7 @@ namespace GE.World.Entities
 
         #region Attributes
 
-        private eStatePobogot _eState;
+        private eStatePogobot _eState;
 
         //	Visual
         private int _iIdTextureGround;
@@ -121,7 +121,7 @@ namespace GE.World.Entities
         {
             // The pogobot always enters in the fall state, from its entry block, and keeps the
             // last side speed, which is zero for a fresh instance.
-            _eState = eStatePobogot.eSateFall;
+            _eState = eStatePogobot.eStateFall;
             _bPreState = true;
             _shape._bCollisionEnable = true;
 
@@ -135,13 +135,13 @@ namespace GE.World.Entities
         {
             switch (_eState)
             {
-                case eStatePobogot.eStateGround:
+                case eStatePogobot.eStateGround:
                     updateStateGround();
                     break;
-                case eStatePobogot.eSateFall:
+                case eStatePogobot.eStateFall:
                     updateStateFall();
                     break;
-                case eStatePobogot.eStateJump:
+                case eStatePogobot.eStateJump:
                     updateStateJump();
                     break;
             }
@@ -167,7 +167,7 @@ namespace GE.World.Entities
 
             if (TimeClock.Clock.instance.millisecs >= _iStartTimeGround + ACCELERATION_TIME)
             {
-                _eState = eStatePobogot.eStateJump;
+                _eState = eStatePogobot.eStateJump;
                 _bPreState = true;
             }
         }
@@ -208,7 +208,7 @@ namespace GE.World.Entities
             // moves, with zero vertical speed.
             if (_iCurrentAccelerationTime > ACCELERATION_TIME)
             {
-                _eState = eStatePobogot.eSateFall;
+                _eState = eStatePogobot.eStateFall;
                 _bPreState = true;
             }
             else
@@ -261,7 +261,7 @@ namespace GE.World.Entities
                 // from a wall leaves it falling.
                 if (result.Overlap.Y < 0)
                 {
-                    _eState = eStatePobogot.eStateGround;
+                    _eState = eStatePogobot.eStateGround;
                     _bPreState = true;
                 }
             }
@@ -271,17 +271,17 @@ namespace GE.World.Entities
         {
             switch (_eState)
             {
-                case eStatePobogot.eStateGround:
+                case eStatePogobot.eStateGround:
                     GE.Visualisation.Visu.Instance.displaySprite(_iIdTextureGround,
                                                                 _iIdSpriteGround,
                                                                 ScreenPosition);
                     break;
-                case eStatePobogot.eSateFall:
+                case eStatePogobot.eStateFall:
                     GE.Visualisation.Visu.Instance.displaySprite(_iIdTextureJump,
                                                               _iIdSpriteJump,
                                                               ScreenPosition);
                     break;
-                case eStatePobogot.eStateJump:
+                case eStatePogobot.eStateJump:
                     GE.Visualisation.Visu.Instance.displaySprite(_iIdTextureJump,
                                                                   _iIdSpriteJump,
                                                                   ScreenPosition);
