@@ -684,8 +684,6 @@ namespace GE.Physics
         /// </summary>
         private void circleProjection(Vector2 projectionLine, Vector2 position, float radius, ref float min, ref float max)
         {
-            Vector2 point = projectionLine * radius;
-
             Vector2 point1 = position + (projectionLine * radius);
             Vector2 point2 = position - (projectionLine * radius);
 

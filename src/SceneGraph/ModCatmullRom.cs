@@ -316,9 +316,7 @@ namespace GE.SceneGraph
             // yields infinity or NaN here.
             _fAmount = (float)delta / _timeBetweenWaypoint;
 
-            Vector2 tmp = new Vector2();
-            Vector2.CatmullRom(ref _waypointList[p1].m_position, ref _waypointList[p2].m_position, ref _waypointList[p3].m_position, ref _waypointList[p4].m_position, _fAmount, out tmp);
-            _v2Position = tmp;
+            Vector2.CatmullRom(ref _waypointList[p1].m_position, ref _waypointList[p2].m_position, ref _waypointList[p3].m_position, ref _waypointList[p4].m_position, _fAmount, out _v2Position);
 
             if(_bUseSecondDerivate)
                 calculateOrientation(_waypointList[p1].m_position, _waypointList[p2].m_position, _waypointList[p3].m_position, _waypointList[p4].m_position, _fAmount);

@@ -48,8 +48,7 @@ namespace GE.Tools
 
         void exit()
         {
-            object[] p = new object[0];
-            m_exit.Invoke(m_game, p);
+            m_exit.Invoke(m_game, null);
         }
     }
 }

@@ -64,22 +64,17 @@ namespace GE.Visualisation
 
         public void display(SpriteBatch sprite, Vector2 position, Vector2 rotationCenter, float orientation, Vector2 scale)
         {
-            Rectangle rect = new Rectangle((int)position.X, (int)position.Y, m_texture.Width, m_texture.Height);
-            // This overload draws at the position with origin and scale, so the rectangle built
-            // above plays no part in drawing.
             sprite.Draw(m_texture, position, null, Color.White, orientation, rotationCenter, scale, SpriteEffects.None, m_defaultDepth);
         }
 
         public void display(SpriteBatch sprite, Vector2 position, Vector2 rotationCenter, float orientation, Vector2 scale, int alpha)
         {
-            Rectangle rect = new Rectangle((int)position.X, (int)position.Y, m_texture.Width, m_texture.Height);
             // The alpha is cast to byte, so values outside 0 to 255 wrap, e.g. 256 becomes 0.
             sprite.Draw(m_texture, position, null, new Color((byte)255, (byte)255, (byte)255, (byte)alpha), orientation, rotationCenter, scale, SpriteEffects.None, m_defaultDepth);
         }
 
         public void display(SpriteBatch sprite, Vector2 position, Vector2 rotationCenter, float orientation, Vector2 scale, float depth)
         {
-            Rectangle rect = new Rectangle((int)position.X, (int)position.Y, m_texture.Width, m_texture.Height);
             sprite.Draw(m_texture, position, null, Color.White, orientation, rotationCenter, scale, SpriteEffects.None, depth);
         }
 

@@ -490,7 +490,7 @@ namespace GE.World.Entities
 
             _v2Position.Y = _v2StartPosition.Y - (float)Math.Sin(angle) * JUMP_HEIGHT;
 
-            float step = distance / (float)lifeTime;
+            float step = distance / lifeTime;
             _v2Position.X += step * fUpdateTime;
 
             _iLastCallJump = Clock.instance.millisecs;

@@ -307,7 +307,7 @@ namespace GE.World.Entities
             this._iAnimationId[(int)eAnimationIndex.eAnimIDIdleRight] = Visu.Instance.getAnimationID("Zero_Idle");
             this._iAnimationId[(int)eAnimationIndex.eAnimIDJumpRight] = Visu.Instance.getAnimationID("Zero_Jump");
             this._iAnimationId[(int)eAnimationIndex.eAnimIDFallRight] = Visu.Instance.getAnimationID("Zero_Fall");
-            this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight] = Visu.Instance.getAnimationID("Zero_StartDash"); ;
+            this._iAnimationId[(int)eAnimationIndex.eAnimIDStartDashRight] = Visu.Instance.getAnimationID("Zero_StartDash");
             this._iAnimationId[(int)eAnimationIndex.eAnimIDDashRight] = Visu.Instance.getAnimationID("Zero_Dash");
             this._iAnimationId[(int)eAnimationIndex.eAnimIDStopDashRight] = Visu.Instance.getAnimationID("Zero_StopDash");
             this._iAnimationId[(int)eAnimationIndex.eAnimIDWallLandRight] = Visu.Instance.getAnimationID("Zero_Wallhang_Land");
@@ -357,13 +357,13 @@ namespace GE.World.Entities
             int iSpriteWidth = Visu.Instance.getSpriteWidth(iTextureId, iSpriteId);
             int iSpriteHeight = Visu.Instance.getSpriteHeight(iTextureId, iSpriteId);
             // Example: an 800-wide screen and a 200-wide sprite give x = 400 - 100 = 300.
-            this._v2MissionAnimationPosition = new Vector2((float)(Visu.Instance.ScreenWidth / 2 - iSpriteWidth / 2), (float)(Visu.Instance.ScreenHeight / 2));
+            this._v2MissionAnimationPosition = new Vector2(Visu.Instance.ScreenWidth / 2 - iSpriteWidth / 2, Visu.Instance.ScreenHeight / 2);
 
             iTextureId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIdGameOver]).indexTexture;
             iSpriteId = Visu.Instance.getAnimation(this._iAnimationId[(int)eAnimationIndex.eAnimIdGameOver]).idFirstSprite;
             iSpriteWidth = Visu.Instance.getSpriteWidth(iTextureId, iSpriteId);
             iSpriteHeight = Visu.Instance.getSpriteHeight(iTextureId, iSpriteId);
-            this._v2GameOverPosition = new Vector2((float)(Visu.Instance.ScreenWidth / 2 - iSpriteWidth / 2), (float)(Visu.Instance.ScreenHeight / 2));
+            this._v2GameOverPosition = new Vector2(Visu.Instance.ScreenWidth / 2 - iSpriteWidth / 2, Visu.Instance.ScreenHeight / 2);
             
             // Ajout de la physique
             this._dshPhysicShape = Physics.Physics.Instance.createDynamicRectangle(30,37, new Vector2(-3,0), this);
@@ -378,7 +378,7 @@ namespace GE.World.Entities
         public override void activate()
         {
             this._bActive = true;
-            this._dshPhysicShape._bCollisionEnable = true; ;
+            this._dshPhysicShape._bCollisionEnable = true;
         }
         /// <summary>
         /// Every move goes through here so that the physics shape and the entity position never
@@ -402,7 +402,7 @@ namespace GE.World.Entities
                 {
                     // Any non-zero value counts as pressed. A release also sets the latch that
                     // lets the next press count as new.
-                    bool bPressed = msg.C != 0.0f ? true : false;
+                    bool bPressed = msg.C != 0.0f;
                     this._bInputGameActionPressed[(int)msg.A] = bPressed;
                     if (bPressed == false)
                         this._bInputGameActionReleased[(int)msg.A] = true;
@@ -660,7 +660,7 @@ namespace GE.World.Entities
                 // Upward speed decays linearly from 7 to 0. Example: a 300 ms animation at 150 ms
                 // in gives a scale of 0.5, so the step is 3.5 up.
                 int iDeltaTime = Clock.instance.millisecs - this._iWallJumpStartTime;
-                float fDeltaTimeScaled = 1.0f - ((float)iDeltaTime / (float)(this._iWallJumpTime));
+                float fDeltaTimeScaled = 1.0f - ((float)iDeltaTime / this._iWallJumpTime);
                 setPosition(this.Position + (this._v2WallJumpingUpSpeed * fDeltaTimeScaled));
                 
                 // The side step is opposite the facing direction, which points into the wall that
@@ -1073,7 +1073,7 @@ namespace GE.World.Entities
                 else
                 {
                     int iDeltaTime = Clock.instance.millisecs - this._iJumpStartTime;
-                    float fDeltaTimeScaled = 1.0f - ((float)iDeltaTime / (float)(this._iJumpTime));
+                    float fDeltaTimeScaled = 1.0f - ((float)iDeltaTime / this._iJumpTime);
                     setPosition(this.Position + (this._v2JumpingSpeed * fDeltaTimeScaled));
 
                     if (this._bInputGameActionPressed[(int)GameAction.Left])
@@ -1142,7 +1142,7 @@ namespace GE.World.Entities
                 // Example: _iJumpTime = 400 ms at 100 ms in gives a scale of 0.75, so the step is
                 // 3.75 up.
                 int iDeltaTime = Clock.instance.millisecs - this._iJumpStartTime;
-                float fDeltaTimeScaled = 1.0f - ((float)iDeltaTime / (float)(this._iJumpTime));
+                float fDeltaTimeScaled = 1.0f - ((float)iDeltaTime / this._iJumpTime);
                 setPosition(this.Position + (this._v2JumpingSpeed  * fDeltaTimeScaled));
 
                 bool bChangeStateFall = true;
@@ -1254,7 +1254,7 @@ namespace GE.World.Entities
                         if (this.canClimb(ladder))
                         {
                             this.setPosition(new Vector2(
-                                    (float)ladder.PositionXMin,
+                                    ladder.PositionXMin,
                                     this.Position.Y)
                                 );
 
@@ -1481,7 +1481,7 @@ namespace GE.World.Entities
                     if (this.canClimb(ladder) && fHeightMaxDiff < fHeightMinDiff)
                     {
                         this.setPosition(new Vector2(
-                                (float)ladder.PositionXMin,
+                                ladder.PositionXMin,
                                 this.Position.Y)
                             );
 
@@ -1505,7 +1505,7 @@ namespace GE.World.Entities
                     if (fHeightMaxDiff > fHeightMinDiff && this.canClimb(ladder))
                     {
                         this.setPosition(new Vector2(
-                                (float)ladder.PositionXMin,
+                                ladder.PositionXMin,
                                 this.Position.Y)
                             );
 
@@ -1857,7 +1857,7 @@ namespace GE.World.Entities
         /// </summary>
         private void shoot(Vector2 spawnPosition,int direction)
         {
-            Manager.BulletManager.Instance.activate(this._iIdTextureBullet, this._iIdSpriteBullet, 400, this.Damages, Vector2.UnitX * (float)direction * 10, spawnPosition, eSide.eSidePlayer);
+            Manager.BulletManager.Instance.activate(this._iIdTextureBullet, this._iIdSpriteBullet, 400, this.Damages, Vector2.UnitX * direction * 10, spawnPosition, eSide.eSidePlayer);
         }
         /// <summary>
         /// Checks a point 15 units right of the position, strictly inside the ladder's x range.

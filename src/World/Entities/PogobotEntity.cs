@@ -214,7 +214,7 @@ namespace GE.World.Entities
             else
             {
                 //	Pos
-                Microsoft.Xna.Framework.Vector2 v2MoveSpeed = new Microsoft.Xna.Framework.Vector2((float)_iCurrentSideSpeed, fUpSpeed);
+                Microsoft.Xna.Framework.Vector2 v2MoveSpeed = new Microsoft.Xna.Framework.Vector2(_iCurrentSideSpeed, fUpSpeed);
                 _v2Position += v2MoveSpeed;
 
                 _shape._v2position = _v2Position;
@@ -247,7 +247,7 @@ namespace GE.World.Entities
 
             {
                 //	Pos
-                Microsoft.Xna.Framework.Vector2 v2MoveSpeed = new Microsoft.Xna.Framework.Vector2((float)_iCurrentSideSpeed, fUpSpeed);
+                Microsoft.Xna.Framework.Vector2 v2MoveSpeed = new Microsoft.Xna.Framework.Vector2(_iCurrentSideSpeed, fUpSpeed);
                 _v2Position += v2MoveSpeed;
 
                 _shape._v2position = _v2Position;
